@@ -1,0 +1,9 @@
+using UnityEngine.UI;
+
+public class SimpleDisclosureCellScript : CellScript
+{
+    public Text mainText;
+    public SimpleDisclosureCellScript ()
+    {
+    }
+}

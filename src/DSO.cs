@@ -33,6 +33,7 @@ public class DSO
     public const int GC_TYPE = 5;
     public const int GLX_TYPE = 6;
     public const int NUM_TYPES = 7;
+    public enum Types { Sun = NUM_TYPES }
     public static readonly string[] TypeNames = new string[NUM_TYPES] { "Star", "OB Association", "Open Cluster", "Diffuse Nebula", "Planetary Nebula", "Globular Cluster", "Galaxy" };
     private static readonly string[] GreekNames = new string[24] {
          "Alpha", "Beta", "Gamma", "Delta", "Epsilon", "Zeta", "Eta", "Theta", "Iota", "Kappa",

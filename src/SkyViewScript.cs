@@ -100,7 +100,7 @@ public class SkyViewScript : MonoBehaviour, IPointerClickHandler, IPointerDownHa
             img.color = Utility.NightVisionColor(img.color);
         }
 
-        if (dso.Type == DSO.ObjectType.Star)
+        if (dso.Type == DSO.STAR_TYPE)
         {
             var size = Utility.LinearFunction((float) dso.Magnitude, -1f, 8f, 6f, 1.25f);
             rectTransform.sizeDelta = new Vector2(size, size);
@@ -108,19 +108,19 @@ public class SkyViewScript : MonoBehaviour, IPointerClickHandler, IPointerDownHa
         else
         {
             var size = _dsoSize;
-            if (dso.Type == DSO.ObjectType.Planetary)
+            if (dso.Type == DSO.PN_TYPE)
             {
                 size = _planetarySize;
             }
-            else if (dso.Type == DSO.ObjectType.Globular)
+            else if (dso.Type == DSO.GC_TYPE)
             {
                 size = _globularSize;
             }
-            else if (dso.Type == DSO.ObjectType.Galaxy)
+            else if (dso.Type == DSO.GLX_TYPE)
             {
                 size = _galaxySize;
             }
-            else if (dso.Type == DSO.ObjectType.OpenOBAssoc)
+            else if (dso.Type == DSO.OB_ASSOC_TYPE)
             {
                 size = _obAssocSize;
             }
@@ -159,7 +159,7 @@ public class SkyViewScript : MonoBehaviour, IPointerClickHandler, IPointerDownHa
             var dso = _visibleDSOs[i];
             var rect = dso.SVImageTransform;
             var delta = rect.sizeDelta;
-            if (dso.Type == DSO.ObjectType.Star)
+            if (dso.Type == DSO.STAR_TYPE)
             {
                 rect.sizeDelta *= 4f;
             }
@@ -170,7 +170,7 @@ public class SkyViewScript : MonoBehaviour, IPointerClickHandler, IPointerDownHa
                 Debug.Log("Clicked on: " + dso.DisplayName);
             }
 
-            if (dso.Type == DSO.ObjectType.Star)
+            if (dso.Type == DSO.STAR_TYPE)
             {
                 rect.sizeDelta = delta;
             }
@@ -276,7 +276,7 @@ public class SkyViewScript : MonoBehaviour, IPointerClickHandler, IPointerDownHa
         _constStarDSOs.Clear();
         foreach (var dso in Database.DeepSkyObjects)
         {
-            if (dso.Type == DSO.ObjectType.Star && dso.Magnitude <= _starMagLimit)
+            if (dso.Type == DSO.STAR_TYPE && dso.Magnitude <= _starMagLimit)
             {
                 _constStarDSOs.Add(dso);
                 if (dso.SVImageTransform == null)
@@ -893,7 +893,7 @@ public class SkyViewScript : MonoBehaviour, IPointerClickHandler, IPointerDownHa
                     dso.SVImageTransform.anchoredPosition = new Vector2(x, y);
                 }
 
-                if (dso.Type == DSO.ObjectType.Star)
+                if (dso.Type == DSO.STAR_TYPE)
                 {
                     var img = dso.SVImageTransform.gameObject.GetComponent<Image>();
                     img.color = color;
@@ -902,7 +902,7 @@ public class SkyViewScript : MonoBehaviour, IPointerClickHandler, IPointerDownHa
             }
             else if (dso.SVImageTransform != null)
             {
-                if (dso.Type != DSO.ObjectType.Star || dso.Magnitude > _starMagLimit)
+                if (dso.Type != DSO.STAR_TYPE || dso.Magnitude > _starMagLimit)
                 {
                     Destroy(dso.SVImageTransform.gameObject);
                     dso.SVImageTransform = null;

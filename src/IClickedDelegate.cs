@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IClickedDelegate
+{
+    void CellClicked(GameObject cell);
+}

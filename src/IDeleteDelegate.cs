@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IDeleteDelegate
+{
+    void Delete(GameObject cell);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IEditEndedDelegate
+{
+    void EditEnded(GameObject cell);
+}

@@ -5,6 +5,12 @@ using UnityEngine;
 
 namespace Vectrosity
 {
+    /// <summary>The object that carries a line in the hierarchy.</summary>
+    public class VectorObject2D : MonoBehaviour
+    {
+        public VectorLine vectorLine;
+    }
+
     public enum LineType { Continuous, Discrete, Points }
 
     public class VectorLine
@@ -28,7 +34,9 @@ namespace Vectrosity
             this.texture = texture;
             lineWidth = width;
             this.lineType = lineType;
-            rectTransform = new GameObject(name).GetComponent<RectTransform>();
+            var go = new GameObject(name);
+            go.AddComponent<VectorObject2D>().vectorLine = this;
+            rectTransform = go.GetComponent<RectTransform>();
         }
 
         public void SetColor(Color newColor)

@@ -207,11 +207,11 @@ public static class Host
         if (go.GetComponent<Slider>() is Slider slider)
             parts.Add($"value {slider.value:0.#}");
         if (go.GetComponent<Image>() is Image image && image.enabled && image.sprite != null)
-            parts.Add("<" + image.sprite.name + ">");
+            parts.Add("<" + image.sprite.name + "> @" + go.GetComponent<RectTransform>().ScreenRect().center);
         if (go.GetComponent<VectorObject2D>()?.vectorLine is VectorLine line && line.active)
-            parts.Add($"({line.points2.Count / 2} segments)");
-        if (Utility.NightVision && go.GetComponent<Graphic>() is Graphic g && (g.color.g > 0 || g.color.b > 0))
-            parts.Add("{not red}");
+            parts.Add($"({line.points2.Count / 2} segments) {{{Hex(line.color)}}}");
+        if (go.GetComponent<Graphic>() is Graphic g && g.color != Color.white && g.color.a > 0)
+            parts.Add("{" + Hex(g.color) + "}");
         return string.Join(" ", parts);
     }
 

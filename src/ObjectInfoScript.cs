@@ -152,13 +152,12 @@ public class ObjectInfoScript : PanelScript
 
 			string distFromPOVstr = "Unknown";
 
-			Vector3 povPos = OurGalaxy.instance.cameraComp.transform.position;
+			Vector3 povPos = OurGalaxy.instance.cameraComp.transform.position / 0.001f;
 			float dx = povPos.x - xly;
 
 			float dy = povPos.y - yly;
             float dz = povPos.z - zly;
             double distFromPOV = Math.Sqrt(dx * dx + dy * dy + dz * dz);
-			distFromPOV /= 0.001f;
 			distFromPOVstr = string.Format("{0:N0} ly", distFromPOV);
 
 			int dsoType = currentDSO.Type;

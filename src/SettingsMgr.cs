@@ -43,7 +43,7 @@ public class SettingsMgr
     public bool ReadFromFile (string filePath, bool apply)
     {
         if (File.Exists (filePath)) {
-            OurGalaxy.instance.RemoveAllDSOsOfType (DSO.AllTypes);
+            if (apply) OurGalaxy.instance.RemoveAllDSOsOfType (DSO.AllTypes);
             string text = File.ReadAllText (filePath);
             this.ReadFromString (text, apply);
             return true;

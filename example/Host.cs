@@ -108,24 +108,31 @@ public static class Host
         }
     }
 
-    // Paths: names joined by '/' from a root object; Name[i] is the i-th child of that name (from 1).
+    // Paths: names joined by '/' from a root object; Name[i] is the i-th shown child of that name (from 1).
+    // Without an index, the first child of that name through which the rest of the path leads is taken.
 
     public static GameObject Find(string path)
     {
-        Transform t = null;
-        foreach (var part in path.Split('/'))
-        {
-            var m = Regex.Match(part, @"^(.*)\[(\d+)\]$");
-            var name = m.Success ? m.Groups[1].Value : part;
-            var index = m.Success ? int.Parse(m.Groups[2].Value) : 1;
-            var candidates = t == null ? EngineLoop.Roots.Select(r => r.transform) : t.Children;
-            t = candidates.Where(c => c.name == name && c.gameObject.activeSelf).Skip(index - 1).FirstOrDefault();
-            if (t == null)
-                throw new Exception("nothing shown at " + path);
-        }
+        var t = Find(EngineLoop.Roots.Select(r => r.transform), path.Split('/'), 0) ?? throw new Exception("nothing shown at " + path);
         if (!t.gameObject.activeInHierarchy)
             throw new Exception("not shown: " + path);
         return t.gameObject;
+    }
+
+    private static Transform Find(IEnumerable<Transform> candidates, string[] parts, int depth)
+    {
+        var m = Regex.Match(parts[depth], @"^(.*)\[(\d+)\]$");
+        var name = m.Success ? m.Groups[1].Value : parts[depth];
+        var matches = candidates.Where(c => c.name == name && c.gameObject.activeSelf).ToList();
+        if (m.Success)
+            matches = matches.Skip(int.Parse(m.Groups[2].Value) - 1).Take(1).ToList();
+        foreach (var t in matches)
+        {
+            var found = depth == parts.Length - 1 ? t : Find(t.Children, parts, depth + 1);
+            if (found != null)
+                return found;
+        }
+        return null;
     }
 
     private static string PathName(Transform t)

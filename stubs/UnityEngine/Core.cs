@@ -97,7 +97,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
@@ -153,7 +152,6 @@ namespace UnityEngine
 
         /// <summary>Calls the method of this name, at any visibility, after the given seconds of frames.</summary>
         public void Invoke(string methodName, float time) => EngineLoop.ScheduleInvoke(this, methodName, time);
-        public void CancelInvoke() => EngineLoop.CancelInvokes(this);
     }
 
     public class Transform : Component
@@ -181,8 +179,6 @@ namespace UnityEngine
             if (gameObject.activeInHierarchy) EngineLoop.AwakeTree(gameObject);
         }
 
-        public Transform root => _parent == null ? this : _parent.root;
-
         public Vector3 position
         {
             get => _parent == null ? localPosition : _parent.TransformPoint(localPosition);
@@ -197,7 +193,6 @@ namespace UnityEngine
 
         public Vector3 up => rotation * Vector3.up;
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(localScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -206,8 +201,6 @@ namespace UnityEngine
             return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
         }
 
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp) =>
             rotation = Quaternion.LookRotation(worldPosition - position, worldUp);
 

@@ -44,8 +44,6 @@ namespace UnityEngine
         internal static void ScheduleInvoke(MonoBehaviour target, string method, float delay) =>
             Invokes.Add((target, method, Time.time + delay));
 
-        internal static void CancelInvokes(MonoBehaviour target) => Invokes.RemoveAll(i => i.target == target);
-
         private static List<MonoBehaviour> ActiveBehaviours() => Objects.Where(o => o.activeInHierarchy)
             .SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToList();
 

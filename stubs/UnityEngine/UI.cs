@@ -35,7 +35,6 @@ namespace UnityEngine.EventSystems
         public Vector2 position;
         public Vector2 delta;
         public GameObject pointerClick;
-        public GameObject pointerPress;
     }
 
     public interface IEventSystemHandler { }

@@ -27,11 +27,11 @@ public static class Search
     }
 
     /// <summary>
-    /// The catalogue objects with a name part equal to one of names, ignoring case.
+    /// The Sun and the catalogue objects with a name part equal to one of names, ignoring case.
     /// </summary>
     public static List<DSO> FindObjectsByName(string[] names)
     {
-        return Database.DeepSkyObjects.Where(dso => dso.NameComps.Any(comp =>
+        return Database.DeepSkyObjects.Prepend(Database.sunDSO).Where(dso => dso.NameComps.Any(comp =>
             names.Any(name => string.Equals(comp, name, StringComparison.OrdinalIgnoreCase)))).ToList();
     }
 }

@@ -93,7 +93,7 @@ public class GalaxyViewTests
     }
 
     [Fact]
-    public void ObjectInfoOfADeepSkyObjectHasItsSizeAndType()
+    public void ObjectInfoOfADeepSkyObjectAndOfTheSun()
     {
         var s = Screens(OpenView("Diffuse Nebulae", "Diffuse Nebulae Views Panel", "All Diffuse Nebulae"),
             new[] {"click Canvas/Toolbar/Search", "type \"Canvas/Search Panel(Clone)/Search Field\" \"m 42\"",
@@ -101,6 +101,11 @@ public class GalaxyViewTests
         Assert.Contains("Value Text \"Emission + Reflection Nebula\"", s[0]);
         Assert.Contains("Value Text \"85.00' x 60.00'\"", s[0]);
         Assert.Contains("Add to View [off]", s[0]);
+        s = Screens(new[] {"click Canvas/Toolbar/Search", "type \"Canvas/Search Panel(Clone)/Search Field\" sol",
+            "click \"Canvas/Search Panel(Clone)/Scroll View/Content/Result Cell(Clone)\""}, Show);
+        Assert.Contains("Value Text \"Sun, Sol\"", s[0]);
+        Assert.Contains("Value Text \"G2V\"", s[0]);
+        Assert.DoesNotContain("Constellation:", s[0]);
     }
 
     [Fact]

@@ -17,8 +17,8 @@ public class StartTests
     [Fact]
     public void SubPanelBackReturnsToTheMenu()
     {
-        var screens = HostRun.Run("click Canvas/Toolbar/Menu", "click \"Canvas/Menu Panel(Clone)/Scroll View/Content/Orientation\"",
-            "show", "click \"Canvas/Orientation Panel(Clone)/Back\"", "show").Split("3D view:");
+        var screens = GalaxyViewTests.Split(HostRun.Run("click Canvas/Toolbar/Menu", "click \"Canvas/Menu Panel(Clone)/Scroll View/Content/Orientation\"",
+            "show", "click \"Canvas/Orientation Panel(Clone)/Back\"", "show"));
         Assert.Contains("Menu Panel(Clone)", screens[0]);
         Assert.Contains("Orientation Panel(Clone)", screens[0]);
         Assert.Contains("Menu Panel(Clone)", screens[1]);
@@ -28,7 +28,7 @@ public class StartTests
     [Fact]
     public void ToolbarButtonOpensItsPanelAndClosesItAgain()
     {
-        var screens = HostRun.Run("click Canvas/Toolbar/Views", "show", "click Canvas/Toolbar/Views", "show").Split("3D view:");
+        var screens = GalaxyViewTests.Split(HostRun.Run("click Canvas/Toolbar/Views", "show", "click Canvas/Toolbar/Views", "show"));
         Assert.Contains("Views Panel(Clone)", screens[0]);
         Assert.Contains("Galactic Structure", screens[0]);
         Assert.DoesNotContain("Views Panel(Clone)", screens[1]);

@@ -210,29 +210,31 @@ public class SettingsMgr
         WriteToFile(filePath);
     }
 
-    public void WriteToFile (string filePath)
+    public void WriteToFile (string filePath, bool fromScreen = true)
     {
         StringBuilder sb = new StringBuilder ();
         StringWriter stringWriter = new StringWriter (sb);
         
         OurGalaxy ourGalaxy = OurGalaxy.instance;
         
-        var camTransform = ourGalaxy.cameraComp.transform;
-        this.values.cameraX = camTransform.position.x;
-        this.values.cameraY = camTransform.position.y;
-        this.values.cameraZ = camTransform.position.z;
-        this.values.cameraUpX = camTransform.up.x;
-        this.values.cameraUpY = camTransform.up.y;
-        this.values.cameraUpZ = camTransform.up.z;
-        this.values.targetX = ourGalaxy.targetObj.transform.position.x;
-        this.values.targetY = ourGalaxy.targetObj.transform.position.y;
-        this.values.targetZ = ourGalaxy.targetObj.transform.position.z;
-        this.values.selectedDSO = ourGalaxy.SelectedDSO != null ? ourGalaxy.SelectedDSO.CreateNamesStr () : "";
+        if (fromScreen) {
+            var camTransform = ourGalaxy.cameraComp.transform;
+            this.values.cameraX = camTransform.position.x;
+            this.values.cameraY = camTransform.position.y;
+            this.values.cameraZ = camTransform.position.z;
+            this.values.cameraUpX = camTransform.up.x;
+            this.values.cameraUpY = camTransform.up.y;
+            this.values.cameraUpZ = camTransform.up.z;
+            this.values.targetX = ourGalaxy.targetObj.transform.position.x;
+            this.values.targetY = ourGalaxy.targetObj.transform.position.y;
+            this.values.targetZ = ourGalaxy.targetObj.transform.position.z;
+            this.values.selectedDSO = ourGalaxy.SelectedDSO != null ? ourGalaxy.SelectedDSO.CreateNamesStr () : "";
         
-        this.values.savedDSOs.Clear ();
-        foreach (DSO aDSO in Database.DeepSkyObjects) {
-            if (aDSO.Visible) {
-                this.values.savedDSOs.Add (new SavedDSO (aDSO.Type, aDSO.CreateNamesStr (), aDSO.Constellation, aDSO.ManuallyLabeled));
+            this.values.savedDSOs.Clear ();
+            foreach (DSO aDSO in Database.DeepSkyObjects) {
+                if (aDSO.Visible) {
+                    this.values.savedDSOs.Add (new SavedDSO (aDSO.Type, aDSO.CreateNamesStr (), aDSO.Constellation, aDSO.ManuallyLabeled));
+                }
             }
         }
         

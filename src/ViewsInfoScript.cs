@@ -84,7 +84,7 @@ public class ViewsInfoScript : PanelScript
         SettingsMgr mgr = new SettingsMgr();
         mgr.ReadFromFile(_infoPath, false);
         mgr.values.infoStr = inputField.text;
-        mgr.WriteToFile(_infoPath);
+        mgr.WriteToFile(_infoPath, false);
 
         // For mobile, resize our panel back to the original size
         if (Utility.IsMobile())

@@ -111,9 +111,10 @@ public class SkyAndSavedViewsTests
             "click \"Canvas/Views Panel(Clone)/Saved\"", $"click \"{Saved}/Save\""}).ToArray());
         const string info = "Canvas/Views Info Panel(Clone)";
         var s = Split(HostRun.RunIn(folder, OpenView("Galaxies", "Galaxies Views Panel", "All Galaxies").Concat(new[] {
-            "click Canvas/Toolbar/Views", "click \"Canvas/Views Panel(Clone)/Saved\"", $"click \"{Row}\"", "show",
-            "click Canvas/Toolbar/Views", $"click \"{Row}/Info\"", $"click \"{info}/Edit\"", $"type \"{info}/Info Field\" \"Deneb and friends\"",
-            $"click \"{info}/Edit\"", "show"}).ToArray()));
+            "click Canvas/Toolbar/Views", "click \"Canvas/Views Panel(Clone)/Saved\"", $"click \"{Row}/Info\"", $"click \"{info}/Edit\"",
+            $"type \"{info}/Info Field\" \"Deneb and friends\"", $"click \"{info}/Edit\"", $"click \"{info}/Back\"", $"click \"{Row}\"", "show",
+            "click Canvas/Toolbar/Views", $"click \"{Row}/Info\"", "show"}).ToArray()));
+        // The info is edited while All Galaxies is shown; the saved view keeps its own camera and objects.
         Assert.Equal(22, Particles(s[0]));
         Assert.Contains("Quick Info Label \"Deneb\\n", s[0]);
         Assert.Contains("camera (-26.44, -1.01, -0.16)", s[0]);

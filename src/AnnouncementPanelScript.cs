@@ -34,5 +34,7 @@ public class AnnouncementPanelScript : MonoBehaviour
         {
             actionButtonText.gameObject.SetActive(false);
         }
+        else
+            actionButtonText.gameObject.SetActive(true);
     }
 }

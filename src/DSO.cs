@@ -273,13 +273,13 @@ public class DSO
         StringBuilder otherNames = new();
         foreach (string comp in NameComps)
         {
-            if (comp.StartsWith("M") && char.IsDigit(comp, 2))  // avoid Mizar
+            if (comp.StartsWith("M") && comp.Length > 2 && char.IsDigit(comp, 2))  // avoid Mizar
                 catalogName = comp;
-            else if (comp.StartsWith("C") && char.IsDigit(comp, 2))
+            else if (comp.StartsWith("C") && comp.Length > 2 && char.IsDigit(comp, 2))
                 briekosName = comp;
             else if (comp.StartsWith("NGC ") || comp.StartsWith("IC "))
                 longName = comp;
-            else if (comp.StartsWith("Cr") && char.IsDigit(comp, 3))
+            else if (comp.StartsWith("Cr") && comp.Length > 3 && char.IsDigit(comp, 3))
                 creseyName = comp;
             else if (comp.StartsWith("HR"))
                 hrName = comp;
@@ -287,7 +287,7 @@ public class DSO
                 hdName = comp;
             else if (StartsWithGreek(comp))
                 bayerName = comp;
-            else if (char.IsDigit(comp, 0))
+            else if (comp.Length > 0 && char.IsDigit(comp, 0))
                 flamsteedName = comp;
             else if (comp.StartsWith("NAME ")) {
                 var name = comp.Replace("NAME ", "");

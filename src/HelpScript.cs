@@ -154,6 +154,8 @@ public class HelpScript : PanelScript, IPointerClickHandler
             var asset = (TextAsset)Resources.Load(filePath);
             text = asset.text;
         }
+        foreach (Transform child in scrollRect.content.transform)
+            Destroy(child.gameObject);
         scrollRect.content.transform.DetachChildren();
         ProcessText(text);
         foreach (var textComp in _textComps)

@@ -168,6 +168,8 @@ public class SkyViewScript : MonoBehaviour, IPointerClickHandler, IPointerDownHa
             {
                 OurGalaxy.instance.SelectDSO(dso);
                 Debug.Log("Clicked on: " + dso.DisplayName);
+                rect.sizeDelta = delta;
+                break;
             }
 
             if (dso.Type == DSO.STAR_TYPE)
@@ -560,7 +562,7 @@ public class SkyViewScript : MonoBehaviour, IPointerClickHandler, IPointerDownHa
     {
         var s = OurGalaxy.settingsMgr.values;
         _initialUserOffsetX = s.skyViewUserOffsetX;
-        _initialUserOffsetX = s.skyViewUserOffsetY;
+        _initialUserOffsetY = s.skyViewUserOffsetY;
         _initialUserScale = s.skyViewUserScale;
     }
 

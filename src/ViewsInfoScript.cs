@@ -16,6 +16,7 @@ public class ViewsInfoScript : PanelScript
     private string _infoPath;
     private Vector2 _oldAnchoredPosition = new Vector2();
     private Vector2 _oldSizeDelta = new Vector2();
+    private bool _movedUp = false;
 
     private string placeholderStr = "No informational text has been set for this view.\n\nTap Edit to add text.";
 
@@ -92,6 +93,7 @@ public class ViewsInfoScript : PanelScript
             RectTransform rt = GetComponent<RectTransform>();
             rt.anchoredPosition = _oldAnchoredPosition;
             rt.sizeDelta = _oldSizeDelta;
+            _movedUp = false;
         }
     }
 
@@ -113,8 +115,13 @@ public class ViewsInfoScript : PanelScript
         RectTransform rt = GetComponent<RectTransform>();
 		int keyboardHeight = Utility.GetKeyboardHeight(false);
 
-        _oldAnchoredPosition = rt.anchoredPosition;
-        _oldSizeDelta = rt.sizeDelta;
+        // A second select during the edit keeps the layout saved before the first move.
+        if (!_movedUp)
+        {
+            _oldAnchoredPosition = rt.anchoredPosition;
+            _oldSizeDelta = rt.sizeDelta;
+            _movedUp = true;
+        }
 
         Vector2 pos = rt.anchoredPosition;
         Vector2 size = rt.sizeDelta;
@@ -123,8 +130,8 @@ public class ViewsInfoScript : PanelScript
         float rightInset = 0f;
         if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            leftInset = LeftSafeInset() * dim_scale;
-            rightInset = RightSafeInset() * dim_scale;
+            leftInset = LeftSafeInset() / dim_scale;
+            rightInset = RightSafeInset() / dim_scale;
         }
 
         pos.x = leftInset;

@@ -150,8 +150,8 @@ public class ViewsPanelScript : ViewsScript, IEditEndedDelegate, IDeleteDelegate
 
     /// <summary>
     /// Renames the file only when the typed name is non-empty and differs from the label, which
-    /// holds the old name without extension. File.Move throws if a file with the new name already
-    /// exists.
+    /// holds the old name without extension. A name that another file already has is refused, and
+    /// the field shows the old name again.
     /// </summary>
     public void EditEnded(GameObject cell)
     {
@@ -167,7 +167,16 @@ public class ViewsPanelScript : ViewsScript, IEditEndedDelegate, IDeleteDelegate
                 var filename = text + ".ourgalaxy";
                 var path = Path.Combine(savedViewsDir, filename);
                 var oldPath = Path.Combine(savedViewsDir, oldFilename);
-                File.Move(oldPath, path);
+                try
+                {
+                    File.Move(oldPath, path);
+                    _savedFiles[cellScript.index] = filename;
+                    cellScript.mainText.text = text;
+                }
+                catch (IOException)
+                {
+                    cellScript.inputField.text = oldText;
+                }
             }
 
             // Finishing the rename of a newly saved view rebuilds the list so that cell returns to
@@ -206,7 +215,10 @@ public class ViewsPanelScript : ViewsScript, IEditEndedDelegate, IDeleteDelegate
     {
         inputFields.Clear();
         _savedFiles.Clear();
-        // DetachChildren only unparents the old cells, so the new cells alone make up the content.
+        // The old cells are destroyed at the frame's end; DetachChildren unparents them now, so the new
+        // cells alone make up the content.
+        foreach (var oldCell in customViewsScrollView.GetComponent<ScrollRect>().content.GetComponentsInChildren<CustomViewsCellScript>(true))
+            Destroy(oldCell.gameObject);
         customViewsScrollView.GetComponent<ScrollRect>().content.DetachChildren();
         string savedViewsDir = Application.persistentDataPath;
         string[] files = Directory.GetFiles(savedViewsDir);

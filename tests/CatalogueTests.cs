@@ -20,6 +20,15 @@ public class CatalogueTests
     }
 
     [Fact]
+    public void ReadFromTakesShortAndEmptyNames()
+    {
+        var dso = new DSO();
+        Assert.True(dso.ReadFrom("2\tM, Cru, C\tTau\t03 47 24\t24 07 00\t1.6\t110\t110\t444\t100\t\t0\t"));
+        Assert.Equal("M", dso.DisplayName);
+        Assert.True(new DSO().ReadFrom("2\t\tTau\t03 47 24\t24 07 00\t1.6\t110\t110\t444\t100\t\t0\t"));
+    }
+
+    [Fact]
     public void FindDSOWithMatchesExactNamesOrMostOfThem()
     {
         var deneb = Named("Deneb");

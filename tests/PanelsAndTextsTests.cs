@@ -87,6 +87,7 @@ public class PanelsAndTextsTests
         Assert.Contains("\"<b>Views</b>", s[2]);
         Assert.Contains("OpenURL: https://en.wikipedia.org/wiki/Milky_Way", s[2]);
         Assert.Contains("ScreenWidth = 1280, ScreenHeight = 800", s[3]);
+        Assert.DoesNotContain(UnityEngine.EngineLoop.Roots, r => r.name.StartsWith("Help "));
     }
 
     [Fact]

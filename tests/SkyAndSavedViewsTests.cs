@@ -59,6 +59,10 @@ public class SkyAndSavedViewsTests
         Assert.Contains("label \"M 15\" #33FF33", s[0]);
         Assert.Contains("\"M 15\" {#33FF33}", s[0]);
         Assert.DoesNotContain("Menu Panel", s[1]);
+
+        // Where two icons overlap, the one drawn on top is taken.
+        s = Screens(OpenView("Galaxies", "Galaxies Views Panel", "All Galaxies"), new[] {"click Canvas/Toolbar/Sky", $"click \"{Inner}/M 32\""}, Show);
+        Assert.Contains("Quick Info Label \"M 32\\n", s[0]);
     }
 
     [Fact]
@@ -101,6 +105,20 @@ public class SkyAndSavedViewsTests
         Assert.Equal(2, Files().Length);
         Assert.Contains("Text \"Edit\"", s[0]);
         Assert.Equal(2, Regex.Matches(s[0], "Saved View Cell").Count);
+
+        // A name that another view has is refused; a row renamed in edit mode can be renamed and deleted again.
+        folder = HostRun.NewDataFolder();
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "Cygnus.ourgalaxy"), "{}");
+        s = Split(HostRun.RunIn(folder, "click Canvas/Toolbar/Views", "click \"Canvas/Views Panel(Clone)/Saved\"", $"click \"{Saved}/Save\"",
+            $"type \"{Row}/Name Field\" Cygnus", "show", $"click \"{Saved}/Edit\"", $"type \"{Row}/Name Field\" Lyra",
+            $"type \"{Row}/Name Field\" Vega", $"click \"{Row}/Delete\"", "show"));
+        Assert.Contains("Name \"Untitled-1\"", s[0]);
+        Assert.DoesNotContain("[off]", s[0]);
+        Assert.Single(Files());
+        Assert.DoesNotContain("Vega.ourgalaxy", Files());
+        Assert.Single(Regex.Matches(s[1], "Saved View Cell"));
+        Assert.DoesNotContain(UnityEngine.EngineLoop.Roots, r => r.name == "Saved View Cell(Clone)");
     }
 
     [Fact]

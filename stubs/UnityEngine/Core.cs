@@ -154,7 +154,7 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => EngineLoop.ScheduleInvoke(this, methodName, time);
     }
 
-    public class Transform : Component
+    public class Transform : Component, System.Collections.IEnumerable
     {
         internal readonly List<Transform> children = new List<Transform>();
         private Transform _parent;
@@ -167,6 +167,7 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerable<Transform> Children => children;
+        public System.Collections.IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
         public void SetParent(Transform newParent, bool worldPositionStays)

@@ -217,7 +217,7 @@ public class ViewsPanelScript : ViewsScript, IEditEndedDelegate, IDeleteDelegate
         _savedFiles.Clear();
         // The old cells are destroyed at the frame's end; DetachChildren unparents them now, so the new
         // cells alone make up the content.
-        foreach (var oldCell in customViewsScrollView.GetComponent<ScrollRect>().content.GetComponentsInChildren<CustomViewsCellScript>(true))
+        foreach (var oldCell in customViewsContentView.GetComponentsInChildren<CustomViewsCellScript>(true))
             Destroy(oldCell.gameObject);
         customViewsScrollView.GetComponent<ScrollRect>().content.DetachChildren();
         string savedViewsDir = Application.persistentDataPath;

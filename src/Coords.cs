@@ -14,7 +14,7 @@ public class Coords
 
     public static float ParseDecStr(string decStr)
     {
-        var enUsCulture = CultureInfo.InvariantCulture;
+        var invariantCulture = CultureInfo.InvariantCulture;
 
         float dec = 0f;
         bool neg = false;
@@ -31,15 +31,15 @@ public class Coords
         float d2 = 0f;
         if (comps.Length > 0)
         {
-            float.TryParse(comps[0].Trim(symbols), NumberStyles.Any, enUsCulture, out d0);
+            float.TryParse(comps[0].Trim(symbols), NumberStyles.Any, invariantCulture, out d0);
         }
         if (comps.Length > 1)
         {
-            float.TryParse(comps[1].Trim(symbols), NumberStyles.Any, enUsCulture, out d1);
+            float.TryParse(comps[1].Trim(symbols), NumberStyles.Any, invariantCulture, out d1);
         }
         if (comps.Length > 2)
         {
-            float.TryParse(comps[2].Trim(symbols), NumberStyles.Any, enUsCulture, out d2);
+            float.TryParse(comps[2].Trim(symbols), NumberStyles.Any, invariantCulture, out d2);
         }
         dec = d0 + d1/60f + d2/3600f;
         if (neg)
@@ -51,7 +51,7 @@ public class Coords
 
     public static float ParseRaStr(string raStr)
     {
-        var enUsCulture = CultureInfo.InvariantCulture;
+        var invariantCulture = CultureInfo.InvariantCulture;
 
         var comps = raStr.Split(' ');
         float h0 = 0f;
@@ -60,15 +60,15 @@ public class Coords
         var symbols = new char[] { 'H', 'h', 'M', 'm', 'S', 's' };
         if (comps.Length > 0)
         {
-            float.TryParse(comps[0].Trim(symbols), NumberStyles.Any, enUsCulture, out h0);
+            float.TryParse(comps[0].Trim(symbols), NumberStyles.Any, invariantCulture, out h0);
         }
         if (comps.Length > 1)
         {
-            float.TryParse(comps[1].Trim(symbols), NumberStyles.Any, enUsCulture, out h1);
+            float.TryParse(comps[1].Trim(symbols), NumberStyles.Any, invariantCulture, out h1);
         }
         if (comps.Length > 2)
         {
-            float.TryParse(comps[2].Trim(symbols), NumberStyles.Any, enUsCulture, out h2);
+            float.TryParse(comps[2].Trim(symbols), NumberStyles.Any, invariantCulture, out h2);
         }
         float ra = 0f;
         if (h0 < 0f)
@@ -227,11 +227,11 @@ public static class CoordsTransform
 
     public static void Precess(Coords coords, int years)
     {
-        double rotator = 3.07496 * 15;
-        double baryrotator = 1.33621 * 15;
-        double temp = rotator + baryrotator * Coords.SinD(coords.RA) * Coords.TanD(coords.Dec);
-        double dRa = temp / 3600;  // arcsecs to degrees
-        double dDec = baryrotator * Coords.CosD(coords.RA) / 3600;
+        double raPrecession = 3.07496 * 15;
+        double decPrecession = 1.33621 * 15;
+        double dRaArcsecs = raPrecession + decPrecession * Coords.SinD(coords.RA) * Coords.TanD(coords.Dec);
+        double dRa = dRaArcsecs / 3600;  // arcsecs to degrees
+        double dDec = decPrecession * Coords.CosD(coords.RA) / 3600;
         double newRa = coords.RA + dRa * years;
         // adjust for rollover in ra
         if (newRa < 0)

@@ -259,7 +259,7 @@ public class DSO
 
     private void ParseNames()
     {
-        string catalogName = null;
+        string messierName = null;
         string briekosName = null;
         string bayerName = null;
         string creseyName = null;
@@ -269,12 +269,12 @@ public class DSO
         string longName = null;
         string otherName = null;
         string commonName = null;  // may be multiple comps joined by ", "
-        var newNameTokens = new string[] { NAME_SEPARATOR };
+        var nameSeparators = new string[] { NAME_SEPARATOR };
         StringBuilder otherNames = new();
         foreach (string comp in NameComps)
         {
             if (comp.StartsWith("M") && comp.Length > 2 && char.IsDigit(comp, 2))  // avoid Mizar
-                catalogName = comp;
+                messierName = comp;
             else if (comp.StartsWith("C") && comp.Length > 2 && char.IsDigit(comp, 2))
                 briekosName = comp;
             else if (comp.StartsWith("NGC ") || comp.StartsWith("IC "))
@@ -313,14 +313,14 @@ public class DSO
         {
             if (commonName.Contains(NAME_SEPARATOR))
             {
-                var commonNames = commonName.Split(newNameTokens, StringSplitOptions.None);
+                var commonNames = commonName.Split(nameSeparators, StringSplitOptions.None);
                 _commonName = commonNames[0];
             }
             else
                 _commonName = commonName;
         }
-        if (catalogName != null) {
-            _catalogName = catalogName;
+        if (messierName != null) {
+            _catalogName = messierName;
         }
         else if (longName != null)
         {
@@ -352,7 +352,7 @@ public class DSO
         }
         else if (otherName != null)
         {
-            var names = otherName.Split(newNameTokens, StringSplitOptions.None);
+            var names = otherName.Split(nameSeparators, StringSplitOptions.None);
             _catalogName = names.Length < 1 ? "" : names[0];
         }
         else _catalogName = "";
@@ -404,9 +404,9 @@ public class DSO
 
         var trimChars = new char[] { '"' };
 
-        var newNameTokens = new string[] { NAME_SEPARATOR };
+        var nameSeparators = new string[] { NAME_SEPARATOR };
         var names = comps[1].Trim(trimChars);
-        NameComps = new List<string>(names.Split(newNameTokens, StringSplitOptions.None));
+        NameComps = new List<string>(names.Split(nameSeparators, StringSplitOptions.None));
         FinishReading();
         return true;
     }

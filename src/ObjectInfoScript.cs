@@ -122,13 +122,13 @@ public class ObjectInfoScript : PanelScript
 			string apparentSizeStr = string.Format("{0:F2}' x {1:F2}'", currentDSO.ApparentWidth, currentDSO.ApparentHeight);
 			string truePhysicalSizeStr = string.Format("{0:F2} x {1:F2} ly", currentDSO.TrueWidth, currentDSO.TrueHeight);
 			string distStr = string.Format("{0:N0} ly", currentDSO.Distance);
-			string absoluteMagStr = (currentDSO.Magnitude == 1000f ? unknown : string.Format("{0:F2}", currentDSO.Magnitude));
+			string apparentMagStr = (currentDSO.Magnitude == 1000f ? unknown : string.Format("{0:F2}", currentDSO.Magnitude));
 			string raStr = Coords.ToHhmmss(currentDSO.RA);
 			string decStr = Coords.ToDdmmss(currentDSO.Dec);
 			string constellStr = ConstellationData.ConstellationForAbbr(currentDSO.Constellation);
-			string absoluteMagDenseStr = (currentDSO.AbsoluteMag == 1000f ? unknown : string.Format("{0:F2}", currentDSO.AbsoluteMag));
-			string galacticLatStr = string.Format("{0:F1}", currentDSO.GalLon);
-			string galacticLonStr = string.Format("{0:F1}", currentDSO.GalLat);
+			string absoluteMagStr = (currentDSO.AbsoluteMag == 1000f ? unknown : string.Format("{0:F2}", currentDSO.AbsoluteMag));
+			string galacticLonStr = string.Format("{0:F1}", currentDSO.GalLon);
+			string galacticLatStr = string.Format("{0:F1}", currentDSO.GalLat);
 			string ageStr = (currentDSO.Age == 0 ? unknown : string.Format("{0:N0} Million years", currentDSO.Age));
 			string luminosityStr;
 			if (currentDSO.Luminosity == 0.0)
@@ -177,21 +177,21 @@ public class ObjectInfoScript : PanelScript
 			}
 			if (dsoType != 1)
 			{
-				AddCell("Visual Magnitude:", absoluteMagStr);
+				AddCell("Visual Magnitude:", apparentMagStr);
 			}
 			if (! isSun)
 			{
 				AddCell("RA:", raStr);
 				AddCell("Dec:", decStr);
-                AddCell("Lon:", galacticLatStr);
-                AddCell("Lat:", galacticLonStr);
+                AddCell("Lon:", galacticLonStr);
+                AddCell("Lat:", galacticLatStr);
 			}
 			AddCell("", "");
 			if (dsoType != 0)
 			{
 				AddCell("True Size:", truePhysicalSizeStr);
 			}
-			AddCell("Absolute Magnitude:", absoluteMagDenseStr);
+			AddCell("Absolute Magnitude:", absoluteMagStr);
 			if (dsoType != 1)
 			{
 				AddCell("Luminosity:", luminosityStr);

@@ -678,7 +678,7 @@ public class SkyViewScript : MonoBehaviour, IPointerClickHandler, IPointerDownHa
         foreach (var con in _constLineData)
         {
             var pt1x = MapLonToCanvasX(con.point1Lon) * screenScale;
-            var pt1Lat = MapLatToCanvasY(con.point1Lat) * screenScale;
+            var pt1y = MapLatToCanvasY(con.point1Lat) * screenScale;
             var pt2x = MapLonToCanvasX(con.point2Lon) * screenScale;
             var pt2y = MapLatToCanvasY(con.point2Lat) * screenScale;
 
@@ -695,7 +695,7 @@ public class SkyViewScript : MonoBehaviour, IPointerClickHandler, IPointerDownHa
                 }
             }
 
-            _constLines.points2.Add(new Vector2(pt1x, pt1Lat));
+            _constLines.points2.Add(new Vector2(pt1x, pt1y));
             _constLines.points2.Add(new Vector2(pt2x, pt2y));
         }
 

@@ -111,7 +111,7 @@ public class ViewsInfoScript : PanelScript
 
     private void MoveInputFieldUp()
     {
-        float dim_scale = OurGalaxy.instance.ScreenScale;
+        float screenScale = OurGalaxy.instance.ScreenScale;
         RectTransform rt = GetComponent<RectTransform>();
 		int keyboardHeight = Utility.GetKeyboardHeight(false);
 
@@ -130,14 +130,14 @@ public class ViewsInfoScript : PanelScript
         float rightInset = 0f;
         if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            leftInset = LeftSafeInset() / dim_scale;
-            rightInset = RightSafeInset() / dim_scale;
+            leftInset = LeftSafeInset() / screenScale;
+            rightInset = RightSafeInset() / screenScale;
         }
 
         pos.x = leftInset;
-        pos.y = keyboardHeight / dim_scale;
-        size.x = Screen.width / dim_scale - leftInset - rightInset;
-        size.y = (Screen.height - keyboardHeight - 20) / dim_scale;
+        pos.y = keyboardHeight / screenScale;
+        size.x = Screen.width / screenScale - leftInset - rightInset;
+        size.y = (Screen.height - keyboardHeight - 20) / screenScale;
         rt.anchoredPosition = pos;
         rt.sizeDelta = size;
     }

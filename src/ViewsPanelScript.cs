@@ -405,14 +405,13 @@ public class ViewsPanelScript : ViewsScript, IEditEndedDelegate, IDeleteDelegate
     
     void ShowingCustomToggled()
     {
-        // darkColor, near white, marks the selected tab, and gray marks the other.
-        Color darkColor = new Color(0.90f, 0.9f, 0.9f, 1);
-        Color lightColor = Color.gray;
+        Color selectedColor = new Color(0.90f, 0.9f, 0.9f, 1);
+        Color unselectedColor = Color.gray;
         ColorBlock cb = builtinBtn.colors;
-        cb.normalColor = _showingCustom ? lightColor:darkColor;
+        cb.normalColor = _showingCustom ? unselectedColor:selectedColor;
         builtinBtn.colors = cb;
         cb = customBtn.colors;
-        cb.normalColor = _showingCustom ? darkColor:lightColor;
+        cb.normalColor = _showingCustom ? selectedColor:unselectedColor;
         customBtn.colors = cb;
         if (_showingCustom)
         {

@@ -123,10 +123,9 @@ public class Coords
 
     public static string ToRaStr(double ra, bool withUnits)
     {
-        double h, hin, h0, tmp1, hm0, hm1, tmp2, hin2, hm1in, hm2;
+        double hin, h0, tmp1, hm0, hm1, tmp2, hin2, hm1in, hm2;
         // Convert to hours.
-        h = ra / 15d;
-        h0 = h;
+        h0 = ra / 15d;
         // Get integer hours.
         hin = (int)h0;
 
@@ -147,7 +146,7 @@ public class Coords
         // Convert integer minutes to seconds.
         hm1in = (hm1 * 60d);
         // Compute fractional seconds.
-        hm2 = (double)tmp2 - (hin2 + hm1in);
+        hm2 = tmp2 - (hin2 + hm1in);
 
         if (withUnits)
         {

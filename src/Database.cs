@@ -159,7 +159,7 @@ public static class Database
     {
         DeepSkyObjects.Clear();
 
-        var start = Database.CurrentTimeInSeconds();
+        var start = CurrentTimeInSeconds();
 
         StartIndices[0] = 0;
         ReadDataFile("Database/starData");
@@ -190,7 +190,7 @@ public static class Database
         StopIndices[6] = DeepSkyObjects.Count - 1;
 
         ComputeConstLabels();
-        var end = Database.CurrentTimeInSeconds();
+        var end = CurrentTimeInSeconds();
         Debug.Log($"Read {DeepSkyObjects.Count} objects in {end - start} seconds");
 
         sunDSO = DSO.CreateSunDSO();

@@ -3,7 +3,4 @@ using UnityEngine.UI;
 public class SimpleDisclosureCellScript : CellScript
 {
     public Text mainText;
-    public SimpleDisclosureCellScript ()
-    {
-    }
 }

@@ -102,7 +102,7 @@ public class SkyViewScript : MonoBehaviour, IPointerClickHandler, IPointerDownHa
 
         if (dso.Type == DSO.STAR_TYPE)
         {
-            var size = Utility.LinearFunction((float) dso.Magnitude, -1f, 8f, 6f, 1.25f);
+            var size = Utility.LinearFunction(dso.Magnitude, -1f, 8f, 6f, 1.25f);
             rectTransform.sizeDelta = new Vector2(size, size);
         }
         else
@@ -287,8 +287,8 @@ public class SkyViewScript : MonoBehaviour, IPointerClickHandler, IPointerDownHa
                 }
                 else
                 {
-                    var x = MapLonToCanvasX((float)dso.GalLon);
-                    var y = MapLatToCanvasY((float)dso.GalLat);
+                    var x = MapLonToCanvasX(dso.GalLon);
+                    var y = MapLatToCanvasY(dso.GalLat);
                     dso.SVImageTransform.anchoredPosition = new Vector2(x, y);
                 }
             }
@@ -848,8 +848,8 @@ public class SkyViewScript : MonoBehaviour, IPointerClickHandler, IPointerDownHa
             var t = dso.SVImageTransform;
             if (t != null)
             {
-                var x = MapLonToCanvasX((float)dso.GalLon);
-                var y = MapLatToCanvasY((float)dso.GalLat);
+                var x = MapLonToCanvasX(dso.GalLon);
+                var y = MapLatToCanvasY(dso.GalLat);
                 t.anchoredPosition = new Vector2(x, y);
                 UpdateDSOLabelPosition(dso);
             }
@@ -890,8 +890,8 @@ public class SkyViewScript : MonoBehaviour, IPointerClickHandler, IPointerDownHa
                 }
                 else
                 {
-                    var x = MapLonToCanvasX((float)dso.GalLon);
-                    var y = MapLatToCanvasY((float)dso.GalLat);
+                    var x = MapLonToCanvasX(dso.GalLon);
+                    var y = MapLatToCanvasY(dso.GalLat);
                     dso.SVImageTransform.anchoredPosition = new Vector2(x, y);
                 }
 

@@ -16,8 +16,7 @@ public class ViewsScript : PanelScript
         var panelScript = panel.GetComponent<ViewsInfoScript>();
         panelScript.SetTitle(title);
         var infoFile = Resources.Load<TextAsset>(filename);
-        string info = infoFile.text;
-        panelScript.SetInfoText(info, false);
+        panelScript.SetInfoText(infoFile.text, false);
         OurGalaxy.instance.PushModal(panel);
     }
 }

@@ -195,7 +195,7 @@ public class DSO
     public static DSO CreateSunDSO()
     {
         var sun = new DSO();
-        sun.Type = 0;
+        sun.Type = STAR_TYPE;
         sun.NameComps = new List<string>() { "Sun", "Sol" };
         sun.Constellation = "Unknown";
         sun.ApparentWidth = 30;
@@ -393,9 +393,9 @@ public class DSO
         // 11: metallicity
         if (float.TryParse(comps[METALLICITY_INDEX], numStyle, format, out float metal))
             Metallicity = metal;
-        Constellation = comps[2];
-        RA = Coords.ParseRaStr(comps[3]);
-        Dec = Coords.ParseDecStr(comps[4]);
+        Constellation = comps[CONST_INDEX];
+        RA = Coords.ParseRaStr(comps[RA_INDEX]);
+        Dec = Coords.ParseDecStr(comps[DEC_INDEX]);
         // 10: Spectral type
         SpectralType = comps[SPECTRAL_TYPE_INDEX];
 
@@ -405,7 +405,7 @@ public class DSO
         var trimChars = new char[] { '"' };
 
         var nameSeparators = new string[] { NAME_SEPARATOR };
-        var names = comps[1].Trim(trimChars);
+        var names = comps[NAMES_INDEX].Trim(trimChars);
         NameComps = new List<string>(names.Split(nameSeparators, StringSplitOptions.None));
         FinishReading();
         return true;

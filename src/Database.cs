@@ -33,8 +33,8 @@ public static class Database
 
     public static List<ConstLabelInfo> ConstellationLabels { get; } = new List<ConstLabelInfo>();
 
-    private static readonly int[] StartIndices = new int[7];
-    private static readonly int[] StopIndices = new int[7];
+    private static readonly int[] StartIndices = new int[DSO.NUM_TYPES];
+    private static readonly int[] StopIndices = new int[DSO.NUM_TYPES];
 
     public static DSO sunDSO = null;
 
@@ -43,7 +43,7 @@ public static class Database
     {
         ConstellationLabels.Clear();
 
-        for (var i = StartIndices[0]; i <= StopIndices[0]; i++)
+        for (var i = StartIndices[DSO.STAR_TYPE]; i <= StopIndices[DSO.STAR_TYPE]; i++)
         {
             var dso = DeepSkyObjects[i];
             // x, y, z are in the 3D (galaxy view) coordinates.
@@ -161,33 +161,33 @@ public static class Database
 
         var start = CurrentTimeInSeconds();
 
-        StartIndices[0] = 0;
+        StartIndices[DSO.STAR_TYPE] = 0;
         ReadDataFile("Database/starData");
-        StopIndices[0] = DeepSkyObjects.Count - 1;
+        StopIndices[DSO.STAR_TYPE] = DeepSkyObjects.Count - 1;
 
-        StartIndices[1] = DeepSkyObjects.Count;
+        StartIndices[DSO.OB_ASSOC_TYPE] = DeepSkyObjects.Count;
         ReadDataFile("Database/obAssocData");
-        StopIndices[1] = DeepSkyObjects.Count - 1;
+        StopIndices[DSO.OB_ASSOC_TYPE] = DeepSkyObjects.Count - 1;
 
-        StartIndices[2] = DeepSkyObjects.Count;
+        StartIndices[DSO.OC_TYPE] = DeepSkyObjects.Count;
         ReadDataFile("Database/ocData");
-        StopIndices[2] = DeepSkyObjects.Count - 1;
+        StopIndices[DSO.OC_TYPE] = DeepSkyObjects.Count - 1;
 
-        StartIndices[3] = DeepSkyObjects.Count;
+        StartIndices[DSO.DN_TYPE] = DeepSkyObjects.Count;
         ReadDataFile("Database/dnData");
-        StopIndices[3] = DeepSkyObjects.Count - 1;
+        StopIndices[DSO.DN_TYPE] = DeepSkyObjects.Count - 1;
 
-        StartIndices[4] = DeepSkyObjects.Count;
+        StartIndices[DSO.PN_TYPE] = DeepSkyObjects.Count;
         ReadDataFile("Database/pnData");
-        StopIndices[4] = DeepSkyObjects.Count - 1;
+        StopIndices[DSO.PN_TYPE] = DeepSkyObjects.Count - 1;
 
-        StartIndices[5] = DeepSkyObjects.Count;
+        StartIndices[DSO.GC_TYPE] = DeepSkyObjects.Count;
         ReadDataFile("Database/gcData");
-        StopIndices[5] = DeepSkyObjects.Count - 1;
+        StopIndices[DSO.GC_TYPE] = DeepSkyObjects.Count - 1;
 
-        StartIndices[6] = DeepSkyObjects.Count;
+        StartIndices[DSO.GLX_TYPE] = DeepSkyObjects.Count;
         ReadDataFile("Database/galaxyData");
-        StopIndices[6] = DeepSkyObjects.Count - 1;
+        StopIndices[DSO.GLX_TYPE] = DeepSkyObjects.Count - 1;
 
         ComputeConstLabels();
         var end = CurrentTimeInSeconds();

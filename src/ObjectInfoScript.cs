@@ -122,14 +122,14 @@ public class ObjectInfoScript : PanelScript
 			string apparentSizeStr = string.Format("{0:F2}' x {1:F2}'", currentDSO.ApparentWidth, currentDSO.ApparentHeight);
 			string truePhysicalSizeStr = string.Format("{0:F2} x {1:F2} ly", currentDSO.TrueWidth, currentDSO.TrueHeight);
 			string distStr = string.Format("{0:N0} ly", currentDSO.Distance);
-			string apparentMagStr = (currentDSO.Magnitude == 1000f ? unknown : string.Format("{0:F2}", currentDSO.Magnitude));
+			string apparentMagStr = (currentDSO.Magnitude == DSO.UNKNOWN_MAG ? unknown : string.Format("{0:F2}", currentDSO.Magnitude));
 			string raStr = Coords.ToHhmmss(currentDSO.RA);
 			string decStr = Coords.ToDdmmss(currentDSO.Dec);
 			string constellStr = ConstellationData.ConstellationForAbbr(currentDSO.Constellation);
-			string absoluteMagStr = (currentDSO.AbsoluteMag == 1000f ? unknown : string.Format("{0:F2}", currentDSO.AbsoluteMag));
+			string absoluteMagStr = (currentDSO.AbsoluteMag == DSO.UNKNOWN_MAG ? unknown : string.Format("{0:F2}", currentDSO.AbsoluteMag));
 			string galacticLonStr = string.Format("{0:F1}", currentDSO.GalLon);
 			string galacticLatStr = string.Format("{0:F1}", currentDSO.GalLat);
-			string ageStr = (currentDSO.Age == 0 ? unknown : string.Format("{0:N0} Million years", currentDSO.Age));
+			string ageStr = (currentDSO.Age == DSO.UNKNOWN_AGE ? unknown : string.Format("{0:N0} Million years", currentDSO.Age));
 			string luminosityStr;
 			if (currentDSO.Luminosity == 0.0)
 			{
@@ -171,11 +171,11 @@ public class ObjectInfoScript : PanelScript
 				AddCell("Distance From Earth:", distStr);
 			}
 			AddCell("", "");
-			if (dsoType != 0)
+			if (dsoType != DSO.STAR_TYPE)
 			{
 				AddCell("Apparent Size:", apparentSizeStr);
 			}
-			if (dsoType != 1)
+			if (dsoType != DSO.OB_ASSOC_TYPE)
 			{
 				AddCell("Visual Magnitude:", apparentMagStr);
 			}
@@ -187,28 +187,27 @@ public class ObjectInfoScript : PanelScript
                 AddCell("Lat:", galacticLatStr);
 			}
 			AddCell("", "");
-			if (dsoType != 0)
+			if (dsoType != DSO.STAR_TYPE)
 			{
 				AddCell("True Size:", truePhysicalSizeStr);
 			}
 			AddCell("Absolute Magnitude:", absoluteMagStr);
-			if (dsoType != 1)
+			if (dsoType != DSO.OB_ASSOC_TYPE)
 			{
 				AddCell("Luminosity:", luminosityStr);
 			}
-			if (dsoType == 0 || dsoType == 5)
+			if (dsoType == DSO.STAR_TYPE || dsoType == DSO.GC_TYPE)
 			{
-				// for stars & dwarf galaxies
                 string spectralStr = (currentDSO.SpectralType.Length == 0 ? unknown : currentDSO.SpectralType);
 				AddCell("Spectral Type:", spectralStr);
 			}
 			switch (dsoType)
 			{
-				case 0: // Star
-				case 5: // Dwarf Galaxy
-				case 2: // Globular Cluster
+				case DSO.STAR_TYPE:
+				case DSO.GC_TYPE:
+				case DSO.OC_TYPE:
 				{
-					string metallicityStr = (currentDSO.Metallicity == 1000f ? unknown : string.Format("{0:F2}", currentDSO.Metallicity));
+					string metallicityStr = (currentDSO.Metallicity == DSO.UNKNOWN_METALLICITY ? unknown : string.Format("{0:F2}", currentDSO.Metallicity));
 					AddCell("Metallicity:", metallicityStr);
 					break;
 				}
@@ -251,7 +250,7 @@ public class ObjectInfoScript : PanelScript
 		}
 
         string type = DSO.TypeNames[dso.Type];
-        if (dso.Type == 3)
+        if (dso.Type == DSO.DN_TYPE)
         {
             if (currentDSO.NebulaTypeStr == "E")
             {

@@ -357,13 +357,13 @@ public class SettingsMgr
     }
     
     private static Tuple<int, string>[] dsoTypeMap = {
-        new Tuple<int, string>(0, "Star"),
-        new Tuple<int, string>(1, "OB"),
-        new Tuple<int, string>(2, "OC"),
-        new Tuple<int, string>(3, "DN"),
-        new Tuple<int, string>(4, "PN"),
-        new Tuple<int, string>(5, "GC"),
-        new Tuple<int, string>(6, "Glx"),
+        new Tuple<int, string>(DSO.STAR_TYPE, "Star"),
+        new Tuple<int, string>(DSO.OB_ASSOC_TYPE, "OB"),
+        new Tuple<int, string>(DSO.OC_TYPE, "OC"),
+        new Tuple<int, string>(DSO.DN_TYPE, "DN"),
+        new Tuple<int, string>(DSO.PN_TYPE, "PN"),
+        new Tuple<int, string>(DSO.GC_TYPE, "GC"),
+        new Tuple<int, string>(DSO.GLX_TYPE, "Glx"),
     };
     
     public int TypeForTypeStr (string typeStr)

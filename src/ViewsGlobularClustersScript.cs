@@ -3,8 +3,8 @@ using UnityEngine;
 
 public class ViewsGlobularClustersScript : ViewsScript
 {
-    private const int kGlobularClusterType = 5;
-    private const float kNoMetallicity = 1000f;
+    private const int kGlobularClusterType = DSO.GC_TYPE;
+    private const float kNoMetallicity = DSO.UNKNOWN_METALLICITY;
     private const double kMetallicityThreshold = -0.8;
 
     private OurGalaxy _ourGalaxy;

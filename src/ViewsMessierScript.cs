@@ -3,11 +3,11 @@ using UnityEngine;
 
 public class ViewsMessierScript : ViewsScript
 {
-    private const int kOpenClusterType = 2;
-    private const int kDiffuseNebulaType = 3;
-    private const int kPlanetaryNebulaType = 4;
-    private const int kGlobularClusterType = 5;
-    private const int kGalaxyType = 6;
+    private const int kOpenClusterType = DSO.OC_TYPE;
+    private const int kDiffuseNebulaType = DSO.DN_TYPE;
+    private const int kPlanetaryNebulaType = DSO.PN_TYPE;
+    private const int kGlobularClusterType = DSO.GC_TYPE;
+    private const int kGalaxyType = DSO.GLX_TYPE;
 
     private OurGalaxy _ourGalaxy;
     private SettingsMgr _settingsMgr;
@@ -148,7 +148,7 @@ public class ViewsMessierScript : ViewsScript
     {
         SettingsValues values = new SettingsValues();
         values.labelDeepSky = true;
-        values.labelDeepSkyLimit = 20;
+        values.labelDeepSkyLimit = SettingsMgr.LABEL_DEEP_SKY_LIMIT_MAX;
         values.preferCommonNames = false;
         values.SetCameraPosition(-26.926f, 0f, -28.79f);
         values.SetCameraUpPosition(Vector3.up);
@@ -162,7 +162,7 @@ public class ViewsMessierScript : ViewsScript
     {
         SettingsValues values = new SettingsValues();
         values.labelDeepSky = true;
-        values.labelDeepSkyLimit = 20;
+        values.labelDeepSkyLimit = SettingsMgr.LABEL_DEEP_SKY_LIMIT_MAX;
         values.preferCommonNames = false;
         values.SetCameraPosition(-26.926f, 0f, -25f);
         values.SetCameraUpPosition(Vector3.up);
@@ -176,7 +176,7 @@ public class ViewsMessierScript : ViewsScript
     {
         SettingsValues values = new SettingsValues();
         values.labelDeepSky = true;
-        values.labelDeepSkyLimit = 20;
+        values.labelDeepSkyLimit = SettingsMgr.LABEL_DEEP_SKY_LIMIT_MAX;
         values.preferCommonNames = false;
         values.SetCameraPosition(-26.926f, 0f, -15f);
         values.SetCameraUpPosition(Vector3.up);
@@ -190,7 +190,7 @@ public class ViewsMessierScript : ViewsScript
     {
         SettingsValues values = new SettingsValues();
         values.labelDeepSky = true;
-        values.labelDeepSkyLimit = 20;
+        values.labelDeepSkyLimit = SettingsMgr.LABEL_DEEP_SKY_LIMIT_MAX;
         values.preferCommonNames = false;
         values.SetCameraPosition(0f, -165f, -5f);
 
@@ -203,7 +203,7 @@ public class ViewsMessierScript : ViewsScript
     {
         SettingsValues values = new SettingsValues();
         values.labelDeepSky = true;
-        values.labelDeepSkyLimit = 20;
+        values.labelDeepSkyLimit = SettingsMgr.LABEL_DEEP_SKY_LIMIT_MAX;
         values.preferCommonNames = false;
         values.showAxes = true;
         values.SetCameraPosition(-8884.353f, -98759.27f, -17879.04f);

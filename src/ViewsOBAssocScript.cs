@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class ViewsOBAssocScript : ViewsScript
 {
-    private const int kOBAssociationType = 1;
+    private const int kOBAssociationType = DSO.OB_ASSOC_TYPE;
 
     public override void CellClicked(GameObject cell)
     {
@@ -22,7 +22,7 @@ public class ViewsOBAssocScript : ViewsScript
         
         SettingsValues values = new SettingsValues();
         values.labelDeepSky = true;
-        values.labelDeepSkyLimit = 20;
+        values.labelDeepSkyLimit = SettingsMgr.LABEL_DEEP_SKY_LIMIT_MAX;
         values.SetCameraPosition(-26.500002f, 0f, -26.402603f);
         values.SetCameraUpPosition(Vector3.up);
 

@@ -3,8 +3,8 @@ using UnityEngine;
 
 public class ViewsOpenClustersScript : ViewsScript
 {
-    private const int kOpenClusterType = 2;
-    private const float kNoMetallicity = 1000f;
+    private const int kOpenClusterType = DSO.OC_TYPE;
+    private const float kNoMetallicity = DSO.UNKNOWN_METALLICITY;
     private const float kMetallicityThreshold = 0f;
     private const double kAgeThreshold = 100;
 

@@ -35,7 +35,7 @@ public class ViewsPlanetaryNebulaeScript : ViewsScript
 
     public void ShowAllPlanetaryNebulae()
     {
-        var searchParams = new SearchParameters {objectTypes = new[] {4}};
+        var searchParams = new SearchParameters {objectTypes = new[] {DSO.PN_TYPE}};
         var searchResults = Search.DoSearch(searchParams);
         ShowSearchResults(searchResults);
     }
@@ -48,7 +48,7 @@ public class ViewsPlanetaryNebulaeScript : ViewsScript
     public void ShowBrightPlanetaryNebulae()
     {
         // Same object type as ShowAllPlanetaryNebulae, narrowed by maxMag 10.
-        var searchParams = new SearchParameters {objectTypes = new[] {4}, maxMag = 10};
+        var searchParams = new SearchParameters {objectTypes = new[] {DSO.PN_TYPE}, maxMag = 10};
         var searchResults = Search.DoSearch(searchParams);
         ShowSearchResults(searchResults);
     }
@@ -59,7 +59,7 @@ public class ViewsPlanetaryNebulaeScript : ViewsScript
     }
 
     /// <summary>
-    /// Starts from new settings with deep-sky labels at limit 20 and axes on. The camera is placed
+    /// Starts from new settings with deep-sky labels at the top limit and axes on. The camera is placed
     /// at a fixed point aimed at the Sun, so the result does not depend on the previous view.
     /// </summary>
     void ShowSearchResults(List<DSO> searchResults)
@@ -67,7 +67,7 @@ public class ViewsPlanetaryNebulaeScript : ViewsScript
         var settings = new SettingsValues
         {
             labelDeepSky = true,
-            labelDeepSkyLimit = 20,
+            labelDeepSkyLimit = SettingsMgr.LABEL_DEEP_SKY_LIMIT_MAX,
             showAxes = true
         };
         settings.SetCameraPosition(-24.845188f, -9.751844f, -2.0016353f);

@@ -92,7 +92,7 @@ public class ViewsStarsScript : ViewsScript
 
     public void ShowAllStars()
     {
-        var searchParams = new SearchParameters {objectTypes = new[] {0}};
+        var searchParams = new SearchParameters {objectTypes = new[] {DSO.STAR_TYPE}};
         var searchResults = Search.DoSearch(searchParams);
         ShowSearchResults(searchResults, ViewType.AllStars);
 
@@ -110,7 +110,7 @@ public class ViewsStarsScript : ViewsScript
 
     public void ShowBrightStars()
     {
-        var searchParams = new SearchParameters { objectTypes = new[] {0}, maxMag = 3};
+        var searchParams = new SearchParameters { objectTypes = new[] {DSO.STAR_TYPE}, maxMag = 3};
         var searchResults = Search.DoSearch(searchParams);
         ShowSearchResults(searchResults, ViewType.BrightStars);
             
@@ -135,7 +135,7 @@ public class ViewsStarsScript : ViewsScript
 
     public void ShowNearbyStars()
     {
-        var searchParams = new SearchParameters {objectTypes = new[] {0}, maxDist = 100};
+        var searchParams = new SearchParameters {objectTypes = new[] {DSO.STAR_TYPE}, maxDist = 100};
         var searchResults = Search.DoSearch(searchParams);
         ShowSearchResults(searchResults, ViewType.NearbyStars);
         
@@ -154,10 +154,10 @@ public class ViewsStarsScript : ViewsScript
         var searchResults = new List<DSO>();
         foreach (var dso in Database.DeepSkyObjects)
         {
-            // Type 0 matches the star searches above. Metallicity 1000 is left out of both lists.
+            // Stars of unknown metallicity are left out of both lists.
             // Otherwise -0.5 counts as high and -0.51 as low, so each star lands in exactly one
             // list.
-            if (dso.Type == 0 && dso.Metallicity != 1000f && dso.Metallicity >= -0.5f)
+            if (dso.Type == DSO.STAR_TYPE && dso.Metallicity != DSO.UNKNOWN_METALLICITY && dso.Metallicity >= -0.5f)
             {
                 searchResults.Add(dso);
             }
@@ -175,7 +175,7 @@ public class ViewsStarsScript : ViewsScript
         var searchResults = new List<DSO>();
         foreach (var dso in Database.DeepSkyObjects)
         {
-            if (dso.Type == 0 && dso.Metallicity != 1000f && dso.Metallicity < -0.5f)
+            if (dso.Type == DSO.STAR_TYPE && dso.Metallicity != DSO.UNKNOWN_METALLICITY && dso.Metallicity < -0.5f)
             {
                 searchResults.Add(dso);
             }

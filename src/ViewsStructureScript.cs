@@ -55,16 +55,16 @@ public class ViewsStructureScript : ViewsScript
                 case 3:
                     settings.showStellarHalo = true;
                     settings.cameraY = -180;
-                    var sp = new SearchParameters {objectTypes = new[] {5}};
+                    var sp = new SearchParameters {objectTypes = new[] {DSO.GC_TYPE}};
                     searchResults = Search.DoSearch(sp);
                     break;
                 case 4:
                     settings.showDarkMatterHalo = true;
                     settings.cameraY = -820;
                     settings.labelDeepSky = true;
-                    settings.labelDeepSkyLimit = 20f;
-                    // maxDist 300000 limits the type 6 objects shown around the dark matter halo.
-                    var sp1 = new SearchParameters {objectTypes = new[] {6}, maxDist = 300000};
+                    settings.labelDeepSkyLimit = SettingsMgr.LABEL_DEEP_SKY_LIMIT_MAX;
+                    // maxDist 300000 limits the galaxies shown around the dark matter halo.
+                    var sp1 = new SearchParameters {objectTypes = new[] {DSO.GLX_TYPE}, maxDist = 300000};
                     searchResults = Search.DoSearch(sp1);
                     break;
             }
